@@ -1,0 +1,11 @@
+namespace dip
+{
+    /// <summary>
+    /// Train state while accelerating under traction.
+    /// </summary>
+    public interface IAcceleratingTrainFrame : IMovingTrainFrame
+    {
+        float Acceleration { get; }
+        float TractiveForce { get; }
+    }
+}
