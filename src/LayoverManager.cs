@@ -28,7 +28,7 @@ namespace dip {
 			}
 			// A standing train must be at a stop, since there is nowhere else to enter its
 			// layover.
-			if (direction == TrackDirection.stop && this.stopsOnRoute.Count == 0) {
+			if (direction == TrackDirection.none && this.stopsOnRoute.Count == 0) {
 				throw new InvalidOperationException("vlak stojící mimo stanici není podporován");
 			}
 			this.ui = new LayoversUi(this.stopsOnRoute);
