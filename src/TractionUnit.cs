@@ -78,7 +78,7 @@ namespace dip
             var maxTractiveForce = getEdbMaxForce(speed);
             var motorTractiveForce = relativeBrakingForce * maxTractiveForce / maxMotorTractiveForce;
 
-            var brakingPower = motorTractiveForce * maxTractiveForce * speed;
+            var brakingPower = motorTractiveForce * maxMotorTractiveForce * speed;
 
             Func<T, VehicleSummary<T>> summaryFunc;
             ICircuitComponent ownConsumption;

@@ -108,6 +108,16 @@ namespace dip.Tests
         }
 
         [Fact]
+        public void ElectrodynamicBrakeTakesItsForceTimesSpeed()
+        {
+            var engine = TractionVehicleConfig.ParseFromFile(Example.File("hnaci_vozidla.csv"), 3000, null, 3900, 2000)[1];
+            // At 10 m/s adhesion, not the motor, limits the brake, so it takes the engine's whole
+            // braking force; without recuperation all of its power is lost.
+            var summary = engine.ToBraking<double>(10, 1, "BR").GetSummaryCreator()(3000);
+            Assert.Equal(1, summary.TotalLoss / (engine.GetMaxBrakingForce(10) * 10), 3);
+        }
+
+        [Fact]
         public void SimulateRejectsPlanWithoutTrains()
         {
             var form = Example.Load(false);
