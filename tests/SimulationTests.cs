@@ -41,7 +41,8 @@ namespace dip.Tests
             var line = Example.ReadRows(Path.Combine(folder, "trat.csv"), "cas", "ztraty");
             Assert.InRange(train.Length, 60, 300);
             Assert.Equal(train.Select(row => row.time), line.Select(row => row.time));
-            Assert.Equal(TimeSpan.FromHours(1), train[0].time);
+            // One row for each second of the run, in time order.
+            Assert.Equal(Enumerable.Range(0, train.Length).Select(second => TimeSpan.FromSeconds(3600 + second)), train.Select(row => row.time));
             for (var i = 0; i < train.Length; i++)
             {
                 double current = train[i].values[2].Real, nearCurrent = near[i].values[2].Real, farCurrent = far[i].values[2].Real;
