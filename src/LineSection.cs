@@ -36,7 +36,7 @@ namespace dip
                         result = radius;
                         break;
                     case TrackFields.halt:
-                        result = Stops;
+                        result = this.distance.Select(position => Stops.FirstOrDefault(stop => stop.Position == position)).ToList();
                         break;
                     default:
                         throw new System.ArgumentException();

@@ -84,6 +84,9 @@ namespace dip.Tests
             Assert.Equal(0.04 / 1000, dc.LineSection.Config.SpecificLongitudinalImpedance, 12);
             // 100 km/h from 1000 m, kept in m/s.
             Assert.Equal(100 / 3.6f, (float)dc.LineSection[TrackFields.speed, 1500], 4);
+            // Beta stands on the row at 5000 m; the row at 1000 m has no stop.
+            Assert.Equal("Beta", dc.LineSection[TrackFields.halt, 5000]?.ToString());
+            Assert.Null(dc.LineSection[TrackFields.halt, 1500]);
 
             var ac = (MainResource<Complex>)Example.Load(true).Resource;
             Assert.IsType<ACSubStation>(ac.LineSection.StationaryDevices.Single());
