@@ -72,8 +72,8 @@ namespace dip
 
         /// <summary>
         /// Finds the root of a polynomial whose constant term is minus the braked weight share of
-        /// one of four per-axle positions, searched in [0, 100000], then scales back up by
-        /// AxleCount·4.
+        /// one of sixteen per-axle positions, searched in [0, 100000], then scales back up by
+        /// AxleCount·4·4.
         /// </summary>
         private float computeMaxBrakingForceBgx(float[] coeffs)
         {
@@ -81,7 +81,7 @@ namespace dip
                 .Concat(coeffs.Select(x => (double)x / Constants.StandardGravityAcceleration))
                 .ToList();
             return
-                AxleCount * 4 *
+                AxleCount * 4 * 4 *
                 (float) FindRoots.OfFunction(
                     input => Evaluate.Polynomial(input, brakingCoefficients.ToArray()),
                     0, 100000, 0.01, 10000000

@@ -112,6 +112,8 @@ namespace dip.Tests
             Assert.Equal(3900, resource.Engines[0].MaxVoltage);
             Assert.Equal(new[] { "discBrakes", "brakeBlocksBgu" }, resource.Wagons.Select(wagon => wagon.Brakes.ToString()));
             Assert.All(resource.Engines.Concat(resource.Wagons), vehicle => Assert.True(vehicle.GetMaxBrakingForce(20) > 0));
+            // The blocks for Nakladni's 45 t braked weight hold more than the adhesion of its 60 t.
+            Assert.Equal(60000 * 0.001f * Constants.StandardGravityAcceleration * (7500 / (3.6f * 20 + 44) + 161), resource.Wagons[1].GetMaxBrakingForce(20), 0);
             var listed = ((ListView)form.Controls["vehiclesListView"]).Items.Cast<VehicleViewItem>().Select(item => item.Vehicle.Name);
             Assert.Equal(new[] { "Rekuperujici", "Odporova", "Osobni", "Nakladni" }, listed);
         }
