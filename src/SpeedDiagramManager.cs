@@ -73,9 +73,8 @@ namespace dip
                 }
             } while (frame.Speed < speedLimit && compareDistancesByDirection(frame.Position, endPosition) < 0);
             frames.Add(frame);
-            // If the frame before last was still under the limit, the last frame overshot it, so
-            // its speed is clamped to the limit.
-            if (frames[frames.Count - 2].Speed < speedLimit)
+            // If the last frame overshot the limit, its speed is clamped to the limit.
+            if (frames.Last().Speed > speedLimit)
             {
                 frames.Last().SetSpeed(speedLimit);
             }
@@ -197,6 +196,7 @@ namespace dip
                                          found = frame.Speed <= targetSpeed;
                                          if (found)
                                          {
+                                             frames.Add(frame);
                                              brakingDiagrams.Add(frames);
                                          }
                                      } while (!found && compareDistancesByDirection(frame.Position, targetPoint.Position) < 0);

@@ -150,6 +150,9 @@ namespace dip.Tests
             Assert.InRange(last.Position, 9900, 10000);
             Assert.Null(frames.Last());
             Assert.All(frames.Where(frame => frame != null), frame => Assert.True(frame.Speed <= 120 / 3.6f + 1e-3));
+            // Braking slows a train by no more than a second's deceleration, up to each stop.
+            Assert.All(frames.Zip(frames.Skip(1), (before, after) => (before: before as BrakingTrainFrame, after)).Where(pair => pair.before != null && pair.after != null),
+                pair => Assert.True(pair.before.Speed - pair.after.Speed <= pair.before.Deceleration + 1e-3));
         }
 
         [Fact]
