@@ -86,7 +86,8 @@ namespace dip
                     engine => engine.ToTractive<T>(speed, relativeTractiveForce, $"TRAC{tracIndex++}"))
                     .Concat(
                         Trainset.Select(vehicle => vehicle.GetOtherConsumption<T>($"LOAD{loadIndex++}")))
-                    .Where(item => item != null), name);
+                    .Where(item => item != null)
+                    .ToList(), name);
         }
 
         private IElectrical<T> toElectrical<T>(Func<IEnumerable<IVehicleElectrical<T>>> func, string name) where T : struct, IFormattable, IEquatable<T>
