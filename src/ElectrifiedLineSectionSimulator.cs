@@ -89,7 +89,7 @@ namespace dip
                 if (File.Exists(filename)) {
                     using (StreamWriter file = new StreamWriter(
                     File.Open(filename, FileMode.Append, FileAccess.Write, FileShare.Read))) {
-                        tasks.Add(file.WriteLineAsync(summary.ToString()));
+                        await file.WriteLineAsync(summary.ToString());
                     }
                 } else {
                     using (StreamWriter writer = new StreamWriter(
@@ -97,12 +97,12 @@ namespace dip
                         await writer.WriteLineAsync(string.Join(
                             System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator,
                             summarizable.Labels));
-                        tasks.Add(writer.WriteLineAsync(summary.ToString()));
+                        await writer.WriteLineAsync(summary.ToString());
                     }
                 }
             }
-            // Stored rather than awaited, so this round's writes overlap the next second's
-            // computation.
+            // Each row is awaited before its file is closed, so the stored round holds no
+            // pending write.
             this.writeInProgress = Task.WhenAll(tasks);
         }
     }
