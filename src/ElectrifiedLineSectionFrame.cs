@@ -23,6 +23,7 @@ namespace dip {
 		private List<ICircuitComponent> longitudinalImpedances;
 		private List<T> longitudinalLosses;
 		private IList<PointWithDevices> transverseDevices;
+		private static readonly EventHandler<WarningArgs> throwOnWarning = (object sender, WarningArgs e) => { throw new InvalidOperationException(e.Message); };
 
 		public ElectrifiedLineSectionFrame(IElectrifiedLineSection<T> lineSection,
 			List<IElectricTrainFrame<T>> trainFrames) {
@@ -62,9 +63,10 @@ namespace dip {
 			this.longitudinalImpedances = new List<ICircuitComponent>(impedancesCount);
 			this.longitudinalLosses = new List<T>(impedancesCount);
 
-			// This adds a handler on a static event every time a frame is set up, so any circuit
-			// warning from then on throws.
-			CircuitWarning.WarningGenerated += (object sender, WarningArgs e) => { throw new InvalidOperationException(e.Message); };
+			// The handler on the static event is added once, so any circuit warning from then on
+			// throws.
+			CircuitWarning.WarningGenerated -= throwOnWarning;
+			CircuitWarning.WarningGenerated += throwOnWarning;
 
 			float previousPosition = 0.0f;
 			foreach((PointWithDevices point, int index) in indexedDevices) {
