@@ -68,8 +68,8 @@ namespace dip
                 progress?.Report((int)(((time.Ticks - Constants.BeginTime.Ticks) /
                     (float)(Constants.BeginTime.AddDays(1).Ticks - Constants.BeginTime.Ticks)) * 100));
             }
-            // The last write round is only started in writeSummariesAsync and has to be awaited
-            // before returning.
+            // The last write round is awaited before returning; its rows are already written, as
+            // writeSummariesAsync awaits each one.
             if (this.writeInProgress != null) {
                 await this.writeInProgress;
             }
