@@ -34,19 +34,19 @@ namespace dip
         {
             // The requested braking force is capped by the maximum for the current speed.
             BrakingForce = System.Math.Min(brakingForce, Train.GetMaxBrakingForce(Speed));
-            var barkingAccn = (BrakingForce / Train.Mass);
-            var resisticAccn = (Line.ComputeStaticResistiveForce(this) / Train.Mass);
+            var brakingAccn = (BrakingForce / Train.Mass);
+            var resistiveAccn = (Line.ComputeStaticResistiveForce(this) / Train.Mass);
 
             // Both contributions are divided by the effective mass, which includes the rotating
             // mass factor. Deceleration is therefore a positive value, subtracted from the speed.
-            Deceleration = (barkingAccn + resisticAccn) / (1 + Train.RotatingMassFactor);
+            Deceleration = (brakingAccn + resistiveAccn) / (1 + Train.RotatingMassFactor);
         }
             
         public override IMovingTrainFrame CreateNextFrame()
         {
             // Mean speed over the step. The distance is v − d/2, with d the deceleration.
-            float deeceleratedSpeed = (Speed - Deceleration / 2);
-            float nextPosition = LineSection.AddOffset(Position, deeceleratedSpeed, Direction);
+            float deceleratedSpeed = (Speed - Deceleration / 2);
+            float nextPosition = LineSection.AddOffset(Position, deceleratedSpeed, Direction);
             float nextSpeed = Speed - Deceleration;
 
             return new BrakingTrainFrame(this, nextPosition, nextSpeed);

@@ -216,8 +216,8 @@ namespace dip
                     {//item is the trainset's tuple
                         // The resistance list for the current direction is indexed by the row that
                         // covers the vehicle's position.
-                        var tradckResistance = trackResistance[direction][getIndexFromPosition(item.position)];
-                        return resistanceToForce(tradckResistance, item.mass);
+                        var vehicleTrackResistance = trackResistance[direction][getIndexFromPosition(item.position)];
+                        return resistanceToForce(vehicleTrackResistance, item.mass);
                     })
                     .Aggregate((resistiveForce, cumulatedResistiveForce) => resistiveForce + cumulatedResistiveForce);
 

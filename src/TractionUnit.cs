@@ -12,7 +12,7 @@ namespace dip
         public float MaxPower => config.MaxPower;
         public float MaxCouplingForce => config.MaxCouplingForce;
         public float MotorEfficiency => config.MotorEfficiency;
-        public float TransmissionEfficiency => config.TransmissionEffeciency;
+        public float TransmissionEfficiency => config.TransmissionEfficiency;
         public float RegulatorEfficiency => config.RegulatorEfficiency;
         public float TransformerEfficiency => Frequency.HasValue ? config.TransformerEfficiency : 1f;
         public float OwnConsumptionCoeff => config.OwnConsumptionCoeff;

@@ -8,7 +8,7 @@ namespace dip
         public float MaxPower { get; }
         public float MaxCouplingForce { get; }
         public float MotorEfficiency { get; }
-        public float TransmissionEffeciency { get; }
+        public float TransmissionEfficiency { get; }
         public float OwnConsumptionCoeff { get; }
         public double? Frequency { get; }
         public float RegulatorEfficiency { get; }
@@ -47,7 +47,7 @@ namespace dip
             MaxPower = float.Parse(line[TractionVehicleConfigFields.maxPower]);
             MaxCouplingForce = float.Parse(line[TractionVehicleConfigFields.maxForce]);
             MotorEfficiency = float.Parse(line[TractionVehicleConfigFields.motorEff]);
-            TransmissionEffeciency = float.Parse(line[TractionVehicleConfigFields.transmissionEff]);
+            TransmissionEfficiency = float.Parse(line[TractionVehicleConfigFields.transmissionEff]);
             OwnConsumptionCoeff = float.Parse(line[TractionVehicleConfigFields.k]);
             // Frequency, MaxVoltage and MinVoltage come from the supply system and are the same
             // for every vehicle in the file.
