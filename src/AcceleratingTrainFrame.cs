@@ -21,7 +21,7 @@ namespace dip
         public AcceleratingTrainFrame(float acceleratingForce, IMovingTrainFrame frame) : base(frame) 
             => initMembers(acceleratingForce);
 
-        public AcceleratingTrainFrame(IMovingTrainFrame frame, float speed, float position) : base(frame, speed, position)
+        public AcceleratingTrainFrame(IMovingTrainFrame frame, float position, float speed) : base(frame, position, speed)
             => initMembers(Train.GetMaxTractiveForce(Speed));
 
         private void initMembers(float tractiveForce)
