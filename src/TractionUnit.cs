@@ -74,15 +74,15 @@ namespace dip
             // The same speed floor as in traction applies, so the force limits stay finite near
             // standstill.
             speed = (speed > 1f) ? speed : 1f;
-            var maxMotorTractiveForce = getEdbMotorMaxForce(speed);
-            var maxTractiveForce = getEdbMaxForce(speed);
-            var motorTractiveForce = relativeBrakingForce * maxTractiveForce / maxMotorTractiveForce;
+            var maxMotorBrakingForce = getEdbMotorMaxForce(speed);
+            var maxBrakingForce = getEdbMaxForce(speed);
+            var motorBrakingForce = relativeBrakingForce * maxBrakingForce / maxMotorBrakingForce;
 
-            var brakingPower = motorTractiveForce * maxMotorTractiveForce * speed;
+            var brakingPower = motorBrakingForce * maxMotorBrakingForce * speed;
 
             Func<T, VehicleSummary<T>> summaryFunc;
             ICircuitComponent ownConsumption;
-            Func<T, T> currentFunc = _ => GetLoss<T>(brakingPower, 0);
+            Func<T, T> lossFunc = _ => GetLoss<T>(brakingPower, 0);
 
             // Without recuperation nothing is fed back. The resistor only carries own consumption,
             // and the loss is the whole braking power.
@@ -91,7 +91,7 @@ namespace dip
                 var ownConsumptionPower = OwnConsumptionCoeff * brakingPower * brakingMotorEfficiency * TransmissionEfficiency * RegulatorEfficiency;
                 ownConsumption = new Resistor(name);
                 Utils.SetResistorByPower(ownConsumption as Resistor, NominalVoltage, ownConsumptionPower);
-                summaryFunc = voltage => new VehicleSummary<T>(voltage, GenericMath.Convert<float, T>(ownConsumptionPower), currentFunc);
+                summaryFunc = voltage => new VehicleSummary<T>(voltage, GenericMath.Convert<float, T>(ownConsumptionPower), lossFunc);
             }
             else
             {
