@@ -40,27 +40,27 @@ namespace dip
 
         public async Task SimulateAsync(IProgress<int> progress) {
             DateTime time = Constants.BeginTime;
-            List<IElectricTrainFrame<T>> TrainFrames = new List<IElectricTrainFrame<T>>();
+            List<IElectricTrainFrame<T>> trainFrames = new List<IElectricTrainFrame<T>>();
             var indexedManagers = this.trainManagers.Select((manager, index) => (manager, index));
             while (time < Constants.BeginTime.AddDays(1)) {
-                // The lists stay parallel, so TrainFrames[i] came from manager
+                // The lists stay parallel, so trainFrames[i] came from manager
                 // indicesOfManagers[i].
                 var indicesOfManagers = new List<int>(); // pro každé vlakové čelo si pamatuju, který manažer ho vytvořil
-                TrainFrames.Clear();
+                trainFrames.Clear();
                 foreach ((IElectricTrainManager<T> manager, int index) in indexedManagers) {
                     IElectricTrainFrame<T> trainFrame = manager.GetFrame(time);
                     if (trainFrame != null) {
-                        TrainFrames.Add(trainFrame);
+                        trainFrames.Add(trainFrame);
                         indicesOfManagers.Add(index);
                     }
                 }
                 // A second with no trains writes no rows, so the CSV files have gaps in time.
-                if (TrainFrames.Count != 0) {
-                    IElectrifiedLineSectionFrame<T> lineSectionFrame = await this.ComputeAsync(TrainFrames);
-                    List<ISummarizable<T>> summarizables = TrainFrames.Cast<ISummarizable<T>>()
+                if (trainFrames.Count != 0) {
+                    IElectrifiedLineSectionFrame<T> lineSectionFrame = await this.ComputeAsync(trainFrames);
+                    List<ISummarizable<T>> summarizables = trainFrames.Cast<ISummarizable<T>>()
                         .Concat(this.lineSection.StationaryDevices).ToList();
                     // The line section row goes last, after trains and stationary devices.
-                    summarizables.Add((ISummarizable<T>)lineSectionFrame);
+                    summarizables.Add(lineSectionFrame);
                     await this.writeSummariesAsync(summarizables, time);
                 }
                 time = time.AddSeconds(1);
