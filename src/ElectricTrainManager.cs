@@ -50,12 +50,12 @@ namespace dip
         public IElectricTrainFrame<T> GetFrame(DateTime time)
         {
             // Timetable must be set before the first call.
-            var mtrf = Timetable.GetFrame(time);
-            if (mtrf == null)
+            var movingTrainFrame = Timetable.GetFrame(time);
+            if (movingTrainFrame == null)
             {
                 return null;
             }
-            return new ElectricTrainFrame<T>(mtrf, LineSection.Config, Name);
+            return new ElectricTrainFrame<T>(movingTrainFrame, LineSection.Config, Name);
         }
 
         public override string ToString()

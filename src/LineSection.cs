@@ -148,8 +148,8 @@ namespace dip
                     // Rows are taken in file order, and lookups assume the positions ascend, since
                     // the index search returns the last row whose position is not beyond the
                     // query.
-                    var length = float.Parse(line[TrackFields.distance]);
-                    distance.Add(length);
+                    var position = float.Parse(line[TrackFields.distance]);
+                    distance.Add(position);
                     // The file gives speed in km/h and it is stored in m/s, so 72 km/h becomes 20
                     // m/s.
                     speed.Add(float.Parse(line[TrackFields.speed]) / 3.6f);

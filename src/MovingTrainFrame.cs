@@ -88,9 +88,9 @@ namespace dip
         /// </summary>
         public IDriftingTrainFrame GetStopped()
         {
-            var gp = new DriftingTrainFrame(this);
-            gp.SetSpeed(0f);
-            return gp;
+            var stoppedFrame = new DriftingTrainFrame(this);
+            stoppedFrame.SetSpeed(0f);
+            return stoppedFrame;
         }
 
         public abstract IMovingTrainFrame CreateNextFrame();

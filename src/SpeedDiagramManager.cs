@@ -105,8 +105,8 @@ namespace dip
                 case TrackDirection.rising:
                     try
                     {
-                        var temp = modifiedSpeedProfile.First((speedChange => speedChange.position > position));
-                        nextChange = new SpeedPoint(temp.position, temp.speed);
+                        var change = modifiedSpeedProfile.First((speedChange => speedChange.position > position));
+                        nextChange = new SpeedPoint(change.position, change.speed);
                     }
                     catch (InvalidOperationException)
                     {
@@ -209,13 +209,13 @@ namespace dip
                 throw new InvalidOperationException("není možné zabrzdit v tomto úseku, vysoká počáteční rychlost", e);
             }
 
-            var sd = brakingDiagrams.First(frame => frame.First().Position == brakingPoint.Position).ToList();
-            var lastFrame = sd.Last();
+            var brakingDiagram = brakingDiagrams.First(frame => frame.First().Position == brakingPoint.Position).ToList();
+            var lastFrame = brakingDiagram.Last();
             lastFrame.SetSpeed(targetSpeed);
 
             // Braking finished early: a stop target moves the last frame onto the stop, while a
             // non-zero target continues at constant speed up to the target point.
-            if (compareDistancesByDirection(sd.Last().Position, targetPoint.Position) < 0)
+            if (compareDistancesByDirection(brakingDiagram.Last().Position, targetPoint.Position) < 0)
             {
                 if (0f == targetPoint.Speed)
                 {
@@ -223,12 +223,12 @@ namespace dip
                 }
                 else
                 {
-                    sd.RemoveAt(sd.Count - 1);
-                    sd.AddRange(computeConstSection(lastFrame, targetPoint));
+                    brakingDiagram.RemoveAt(brakingDiagram.Count - 1);
+                    brakingDiagram.AddRange(computeConstSection(lastFrame, targetPoint));
                 }
             }
 
-            return sd;
+            return brakingDiagram;
         }
 
         /// <summary>

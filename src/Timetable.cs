@@ -107,16 +107,16 @@ namespace dip
 
         public IMovingTrainFrame GetFrame(DateTime time)
         {
-            (List<IMovingTrainFrame> frames, DateTime beginsAt) telegram = movingFrames.Find(ride =>
+            (List<IMovingTrainFrame> frames, DateTime beginsAt) run = movingFrames.Find(ride =>
              {
                  // Frame i stands for beginsAt plus i seconds, so the last frame is at Count minus
                  // one seconds.
                  var endTime = ride.beginsAt.AddSeconds((ride.frames.Count - 1));
                  return IsWithinRange(time, ride.beginsAt, endTime);
              });
-            if (telegram.frames != null)
+            if (run.frames != null)
             {
-                return telegram.frames[(int)(time - telegram.beginsAt).TotalSeconds];
+                return run.frames[(int)(time - run.beginsAt).TotalSeconds];
             }
             var stop = stoppedFrames.Find(layover => IsWithinRange(time, layover.beginsAt, layover.endsAt));
             // Falls back to the stop frames; when the time is in neither list this returns null.

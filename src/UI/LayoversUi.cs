@@ -45,13 +45,13 @@ namespace dip.UI
         private void initTimePicker(DateTimePicker timePicker)
         {
             programmaticChange = true;
-            var temp = timePicker.Checked;
+            var wasChecked = timePicker.Checked;
             // Checked is forced on while setting limits and value, then restored.
             timePicker.Checked = true;
             timePicker.MinDate = Constants.BeginTime;
             timePicker.MaxDate = Constants.BeginTime.AddDays(1);
             timePicker.Value = Constants.BeginTime;
-            timePicker.Checked = temp;
+            timePicker.Checked = wasChecked;
             programmaticChange = false;
         }
         public DateTime GetBeginTime()
