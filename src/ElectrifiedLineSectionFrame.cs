@@ -128,9 +128,9 @@ namespace dip {
 					// matches node L{k}.
 					transverseCurrents.Add(default);
 					foreach (PointWithDevices.Branch device in point.branches) {
-						VoltageCurrent<T> devCurrent = this.extractVc(data, $"L{k}", device.ampermeter);
-						device.device.VoltageCurrent = devCurrent;
-						transverseCurrents[k] = GenericMath.Add(transverseCurrents[k], devCurrent.Current);
+						VoltageCurrent<T> deviceVoltageCurrent = this.extractVc(data, $"L{k}", device.ampermeter);
+						device.device.VoltageCurrent = deviceVoltageCurrent;
+						transverseCurrents[k] = GenericMath.Add(transverseCurrents[k], deviceVoltageCurrent.Current);
 					}
 				}
 				// The current in impedance k is the sum of all transverse currents at positions 0

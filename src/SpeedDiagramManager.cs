@@ -143,7 +143,7 @@ namespace dip
             return new SpeedPoint(nextChange.Position, nextChange.Speed);
         }
 
-        private IList<IMovingTrainFrame> computeConstSection(IMovingTrainFrame firstFrame, ISpeedPoint lastframe)
+        private IList<IMovingTrainFrame> computeConstSection(IMovingTrainFrame firstFrame, ISpeedPoint targetPoint)
         {
             float speed = firstFrame.Speed;
             var frames = new List<IMovingTrainFrame>();
@@ -153,7 +153,7 @@ namespace dip
             if (0f == speed)
             {
                 frames.Add(frame);
-                frames.Add(new DriftingTrainFrame(frame) { Position = lastframe.Position });
+                frames.Add(new DriftingTrainFrame(frame) { Position = targetPoint.Position });
             }
             else
             {
@@ -164,7 +164,7 @@ namespace dip
                     // speed.
                     frame = frame.CreateNextFrame().GetConst();
                     frame.SetSpeed(speed);
-                } while (compareDistancesByDirection(frame.Position, lastframe.Position) < 0);
+                } while (compareDistancesByDirection(frame.Position, targetPoint.Position) < 0);
 
                 frames.Add(frame);
             }

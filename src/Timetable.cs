@@ -12,7 +12,7 @@ namespace dip
     {
         private DateTime beginTime;
         private IMovingTrainFrame beginFrame;
-        private ISpeedPoint endFrame;
+        private ISpeedPoint endPoint;
         private TrackDirection direction;
         private List<Layover> layovers;
 
@@ -24,18 +24,18 @@ namespace dip
 
         private ILineSection line => beginFrame.Line;
 
-        public Timetable(IMovingTrainFrame beginFrame, ISpeedPoint endFrame)
+        public Timetable(IMovingTrainFrame beginFrame, ISpeedPoint endPoint)
         {
             this.beginFrame = beginFrame;
-            this.endFrame = endFrame;
-            direction = line.GetDirectionChecked(beginFrame, endFrame);
+            this.endPoint = endPoint;
+            direction = line.GetDirectionChecked(beginFrame, endPoint);
             handleLayovers();
             Compute();
         }
 
         protected void handleLayovers()
         {
-            var layoverManager = new LayoverManager(line, beginFrame, endFrame);
+            var layoverManager = new LayoverManager(line, beginFrame, endPoint);
             layovers = layoverManager.Data;
             beginTime = layoverManager.BeginTime;
         }
@@ -86,7 +86,7 @@ namespace dip
                 ///počítání rychlosti jízdy po poslední zastávce
                 else
                 {
-                    var sdMngr = new SpeedDiagramManager(frame, endFrame);
+                    var sdMngr = new SpeedDiagramManager(frame, endPoint);
                     var movingFrames = sdMngr.ComputeFastest();
                     // A run with only one frame adds no time.
                     if (movingFrames.Count > 1)
